@@ -23,6 +23,9 @@ namespace Tests
             Assert.Equal("A", Show("names", "Adam"));
             Assert.Equal("collapsed", Show("names", "Alice"));
             Assert.Equal("B", Show("names", "Bob"));
+            // An empty or null value has the empty letter.
+            Assert.Equal("", Show("names", ""));
+            Assert.Equal("collapsed", Show("names", null));
         }
 
         [Fact]

@@ -10,7 +10,7 @@ namespace Tests
     public class TallColumnsManagerTests
     {
         // A page as XAML would join it: a 10 x 30 vertical panel of 10 x 10 items shows three
-        // records, out of pages of at least five.
+        // records (five at Height 50), out of pages of at least five.
         sealed class Page
         {
             public readonly List<(bool, string, int, int)> Calls = new List<(bool, string, int, int)>();
@@ -19,6 +19,7 @@ namespace Tests
             public readonly ItemsControl Main = new ItemsControl(), Nav = new ItemsControl();
             public readonly Storyboard First = new Storyboard(), Second = new Storyboard();
             public readonly TallColumnsManager.TallColumnsManager<string, string> Manager;
+            public double Height = 30;
 
             public Page(string name, bool wireFirstStoryboard, params string[] records)
             {
@@ -44,8 +45,8 @@ namespace Tests
                     {
                         Panel.Children.Add(new TextBlock { Text = record, Width = 10, Height = 10 });
                     }
-                    Panel.Measure(new Size(10, 30));
-                    Panel.Arrange(new Rect(0, 0, 10, 30));
+                    Panel.Measure(new Size(10, Height));
+                    Panel.Arrange(new Rect(0, 0, 10, Height));
                 };
             }
 
@@ -131,6 +132,16 @@ namespace Tests
             // The empty fetch leaves no page size behind for Previous.
             page.Manager.PreviousButton_Click();
             Assert.Equal((false, (string) null, 3, 3), page.Calls.Last());
+
+            // A panel that shows a whole fetch still moves on to the records after it.
+            var full = new Page("full", true, Names.Take(10).ToArray()) { Height = 50 };
+            full.Manager.Load();
+            Assert.True(full.Next.IsEnabled);
+            full.Manager.NextButton_Click();
+            Assert.Equal(Names.Skip(5).Take(5), full.Bound);
+            full.Manager.NextButton_Click();
+            Assert.Equal(Names.Skip(5).Take(5), full.Bound);
+            Assert.False(full.Next.IsEnabled);
         }
 
         [Fact]

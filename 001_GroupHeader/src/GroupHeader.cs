@@ -82,8 +82,8 @@ namespace GroupHeader
         public override void OnApplyTemplate()
         {
             // Only the first character is compared, so "Adam" and "Alice" share a group; an empty
-            // or null GroupingValue throws here before any header is set.
-            string firstLetter = GroupingValue[0].ToString();
+            // or null GroupingValue has the empty letter.
+            string firstLetter = string.IsNullOrEmpty(GroupingValue) ? "" : GroupingValue[0].ToString();
             string groupName = null;
 
             // A GroupName with no entry yet, after construction or ResetGroup, leaves groupName

@@ -103,9 +103,10 @@ namespace TallColumnsManager
         {
             int currentSize = CurrentPageSize();
             // Next stays enabled only while the known record count exceeds those before this page
-            // plus those the panel shows. With 50 fetched and 20 shown on the first page, 50 > 0 +
-            // 20, so Next is on.
-            bool bCond = ( m_totalAvailableRecords > (m_totalSkip + currentSize) );
+            // plus those the panel shows, or while the panel shows a whole minimum page, after
+            // which more may follow. With 50 fetched and 20 shown on the first page, 50 > 0 + 20,
+            // so Next is on.
+            bool bCond = ( m_totalAvailableRecords > (m_totalSkip + currentSize) ) || ( currentSize == m_minimumSizePage );
             m_NextButton.IsEnabled = bCond;
         }
         
@@ -209,6 +210,7 @@ namespace TallColumnsManager
                 /* No new records - don't leave this value stacked! */
 
                 m_pageSizeStack.Pop();
+                m_NextButton.IsEnabled = false;
             }
         }
 

@@ -124,6 +124,11 @@ namespace WrapPanel
             // the empty rectangle.
             Size size = CreateLayout(false, finalSize, Orientation, ShowIncompleteChildren, m_nbrChildrenInAvailableSpace,
                 out nbrShownCompleteChildren, out nbrShownChildren);
+            // A layout that ran out of room returns early; the children it did not reach are hidden too.
+            for (int i = nbrShownChildren; i < Children.Count; i++)
+            {
+                Children[i].Arrange(new Rect(0, 0, 0, 0));
+            }
             ShownChildren = nbrShownCompleteChildren;
             return size;
         }
@@ -236,10 +241,9 @@ namespace WrapPanel
                         // Do we wan't to see incomplete children - just break if not
                         if (!showIncompleteChildren)
                         {
-                            // The early return reports only the extent of the rows completed
-                            // before the current one (width, height), not nextWidth/nextHeight.
-                            // Children in the current row still count in nbrShownChildren.
-                            return new Size(width, height);
+                            // The early return reports the extent of every child placed so far,
+                            // the current row's included. Those children count in nbrShownChildren.
+                            return new Size(nextWidth, nextHeight);
                         }
                     }
 
@@ -313,8 +317,8 @@ namespace WrapPanel
                         {
                             // In vertical orientation, a child extending past the right edge means
                             // overflow. Without incomplete children, layout stops with the extent
-                            // of the finished columns.
-                            return new Size(width, height);
+                            // of every child placed so far, the current column's included.
+                            return new Size(nextWidth, nextHeight);
                         }
                     }
 
